@@ -1,0 +1,129 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.IO;
+
+namespace rszr
+{
+    public class Thumb
+    {
+        const int CONST_IMG_QUALITY = 80;
+
+        public Thumb()
+        {
+            Width = -1;
+            Height = -1;
+            Quality = CONST_IMG_QUALITY;
+            AutoSize = false;
+        }
+
+        public int Width { get; set; }
+        public int Height { get; set; }
+        public int Size { get; set; }
+        public int Quality { get; set; }
+        public bool AutoSize { get; set; }
+        public bool UniqueName { get; set; }
+
+        public string InputFile { get; set; }
+        public string InputPath { get; set; }
+        public string OutputFile { get; set; }
+        public string OutputPath { get; set; }
+
+        public bool Make()
+        {
+            try
+            {
+                string targetFile;
+                // Path and file are joined with a backslash, so a path already ending in one gives
+                // a doubled separator.
+                string inputFile = string.IsNullOrEmpty(InputPath) ? InputFile : string.Format("{0}\\{1}", InputPath, InputFile);
+                if (UniqueName)
+                {
+                    // A unique name replaces OutputFile only when OutputPath is set; without a
+                    // path the given output name is used as is.
+                    targetFile = string.IsNullOrEmpty(OutputPath) ? OutputFile : string.Format("{0}\\{1}.jpg", OutputPath, Guid.NewGuid());
+                }
+                else
+                {
+                    targetFile = string.IsNullOrEmpty(OutputPath) ? OutputFile : string.Format("{0}\\{1}", OutputPath, OutputFile);
+                }
+
+                Console.WriteLine("input file : {0}", inputFile);
+                Console.WriteLine("output file : {0}", targetFile);
+
+                if (!File.Exists(inputFile))
+                {
+                    Console.WriteLine("Input file does not exist");
+                    return false;
+                }
+
+                // The loaded image is never disposed, so the input file stays open until the
+                // process ends.
+                Image image = Image.FromFile(inputFile);
+
+                // With neither dimension given, a square of Size by Size is made and aspect ratio
+                // is ignored.
+                if (Width == -1 && Height == -1)
+                {
+                    Width = Size;
+                    Height = Size;
+                }
+                else if (Width != -1)
+                {
+                    Height = ((Width * image.Height) / image.Width);
+                }
+                else
+                {
+                    // Reached only when Height was given alone.
+                    Width = ((Height * image.Width) / image.Height);
+                }
+
+                // The new Bitmap throws for a zero or negative dimension, which the catch below
+                // turns into a false result.
+                using (var output = new Bitmap(this.Width, this.Height))
+                {
+                    using(Graphics graphics = Graphics.FromImage(output))
+                    {
+                        graphics.CompositingQuality = CompositingQuality.HighQuality;
+                        graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+                        graphics.SmoothingMode = SmoothingMode.HighQuality;
+                        graphics.DrawImage(image, 0, 0, output.Width, output.Height);
+                    }
+
+                    // Out-of-range quality falls back to the default rather than failing.
+                    if (this.Quality < 0 || this.Quality > 100)
+                    {
+                        this.Quality = CONST_IMG_QUALITY;
+                    }
+
+                    var qualityParam = new EncoderParameter(Encoder.Quality, (long)Quality);
+                    ImageCodecInfo imageCodec = null;
+
+                    // The JPEG encoder is picked by MIME type; if none is found, imageCodec stays
+                    // null and Save throws into the catch below.
+                    foreach (ImageCodecInfo imageCodecInfo in ImageCodecInfo.GetImageEncoders())
+                    {
+                        if (imageCodecInfo.MimeType.Equals("image/jpeg"))
+                        {
+                            imageCodec = imageCodecInfo;
+                            break;
+                        }
+                    }
+
+                    EncoderParameters parameters = new EncoderParameters(1);
+                    parameters.Param[0] = qualityParam;                        
+
+                    output.Save(targetFile, imageCodec, parameters);                        
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("{0}{1}{0}", Environment.NewLine, ex.Message);
+                return false;
+            }
+
+            return true;
+        }
+    }
+}

@@ -1,0 +1,129 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+
+namespace ResizerLib
+{
+    public class Thumb
+    {
+        #region Constructor
+
+        public Thumb()
+        {
+            // -1 marks a side as unset; with both unset, Make() uses Size for a square.
+            Width = -1;
+            Height = -1;
+            Quality = CONST_IMG_QUALITY;
+            AutoSize = false;
+        }
+
+        #endregion
+
+        #region Properties
+
+        public int Width { get; set; }
+        public int Height { get; set; }
+        public int Size { get; set; }
+        public int Quality { get; set; }
+        public bool AutoSize { get; set; }
+        public bool UniqueName { get; set; }
+        public string InputFile { get; set; }
+        public string InputPath { get; set; }
+        public string OutputFile { get; set; }
+        public string OutputPath { get; set; }
+
+        #endregion
+
+        #region Interface Methods
+
+        /// <summary>
+        /// Returns false on a missing input file or any exception, which is written to the console.
+        /// </summary>
+        public bool Make()
+        {
+            try
+            {
+                // Joins with a backslash, so InputPath must not already end in one; with no
+                // InputPath, InputFile is used as the whole path.
+                var input_file = string.IsNullOrEmpty(InputPath) ? InputFile : string.Format("{0}\\{1}", InputPath, InputFile);
+                // With UniqueName set but no OutputPath, OutputFile is used unchanged and no
+                // random name is made.
+                var output_file = UniqueName
+                                ? (string.IsNullOrEmpty(OutputPath) ? OutputFile : string.Format("{0}\\{1}.jpg", OutputPath, Guid.NewGuid()))
+                                : (string.IsNullOrEmpty(OutputPath) ? OutputFile : string.Format("{0}\\{1}", OutputPath, OutputFile));
+
+                Console.WriteLine("input file : {0}", input_file);
+                Console.WriteLine("output file : {0}", output_file);
+
+                if (!File.Exists(input_file))
+                {
+                    Console.WriteLine("Input file does not exist");
+                    return false;
+                }
+
+                using (var inputImg = Image.FromFile(input_file))
+                {
+                    // Width and Height are overwritten here, so a second Make() on the same
+                    // instance keeps the first run's sizes and no longer takes the Size branch.
+                    if (Width == -1 && Height == -1)
+                    {
+                        Width = Size;
+                        Height = Size;
+                    }
+                    else
+                    {
+                        // Width wins when both sides are set; Height is recomputed from it with
+                        // integer division, e.g. Width 200 on a 1600x1200 source gives
+                        // 200*1200/1600 = 150.
+                        if (Width != -1)
+                            Height = Width * inputImg.Height / inputImg.Width;
+                        else
+                            Width = Height * inputImg.Width / inputImg.Height;
+                    }
+
+                    using (var bitMap = new Bitmap(Width, Height))
+                    {
+                        using (var graphic = Graphics.FromImage(bitMap))
+                        {
+                            graphic.CompositingQuality = CompositingQuality.HighQuality;
+                            graphic.InterpolationMode = InterpolationMode.HighQualityBicubic;
+                            graphic.SmoothingMode = SmoothingMode.HighQuality;
+
+                            graphic.DrawImage(inputImg, 0, 0, bitMap.Width, bitMap.Height);
+                        }
+
+                        // Out-of-range quality falls back to 80 and is stored back into Quality.
+                        if (Quality < 0 || Quality > 100)
+                            Quality = CONST_IMG_QUALITY;
+
+                        var ep = new EncoderParameter(Encoder.Quality, (long)Quality);
+
+                        var codecInfo = ImageCodecInfo.GetImageEncoders().Where(i => i.MimeType.Equals("image/jpeg")).FirstOrDefault();
+
+                        var ep2 = new EncoderParameters(1);
+                        ep2.Param[0] = ep;
+
+                        bitMap.Save(output_file, codecInfo, ep2);
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("{0}{1}{0}", Environment.NewLine, e);
+                return false;
+            }
+            return true;
+        }
+
+        #endregion
+
+        #region Constatns
+
+        private const int CONST_IMG_QUALITY = 80;
+
+        #endregion
+    }
+}
