@@ -35,18 +35,16 @@ namespace rszr
             try
             {
                 string targetFile;
-                // Path and file are joined with a backslash, so a path already ending in one gives
-                // a doubled separator.
-                string inputFile = string.IsNullOrEmpty(InputPath) ? InputFile : string.Format("{0}\\{1}", InputPath, InputFile);
+                string inputFile = string.IsNullOrEmpty(InputPath) ? InputFile : Path.Combine(InputPath, InputFile);
                 if (UniqueName)
                 {
                     // A unique name replaces OutputFile only when OutputPath is set; without a
                     // path the given output name is used as is.
-                    targetFile = string.IsNullOrEmpty(OutputPath) ? OutputFile : string.Format("{0}\\{1}.jpg", OutputPath, Guid.NewGuid());
+                    targetFile = string.IsNullOrEmpty(OutputPath) ? OutputFile : Path.Combine(OutputPath, Guid.NewGuid() + ".jpg");
                 }
                 else
                 {
-                    targetFile = string.IsNullOrEmpty(OutputPath) ? OutputFile : string.Format("{0}\\{1}", OutputPath, OutputFile);
+                    targetFile = string.IsNullOrEmpty(OutputPath) ? OutputFile : Path.Combine(OutputPath, OutputFile);
                 }
 
                 Console.WriteLine("input file : {0}", inputFile);

@@ -46,14 +46,13 @@ namespace ResizerLib
         {
             try
             {
-                // Joins with a backslash, so InputPath must not already end in one; with no
-                // InputPath, InputFile is used as the whole path.
-                var input_file = string.IsNullOrEmpty(InputPath) ? InputFile : string.Format("{0}\\{1}", InputPath, InputFile);
+                // With no InputPath, InputFile is used as the whole path.
+                var input_file = string.IsNullOrEmpty(InputPath) ? InputFile : Path.Combine(InputPath, InputFile);
                 // With UniqueName set but no OutputPath, OutputFile is used unchanged and no
                 // random name is made.
                 var output_file = UniqueName
-                                ? (string.IsNullOrEmpty(OutputPath) ? OutputFile : string.Format("{0}\\{1}.jpg", OutputPath, Guid.NewGuid()))
-                                : (string.IsNullOrEmpty(OutputPath) ? OutputFile : string.Format("{0}\\{1}", OutputPath, OutputFile));
+                                ? (string.IsNullOrEmpty(OutputPath) ? OutputFile : Path.Combine(OutputPath, Guid.NewGuid() + ".jpg"))
+                                : (string.IsNullOrEmpty(OutputPath) ? OutputFile : Path.Combine(OutputPath, OutputFile));
 
                 Console.WriteLine("input file : {0}", input_file);
                 Console.WriteLine("output file : {0}", output_file);
