@@ -56,30 +56,30 @@ namespace rszr
                     return false;
                 }
 
-                // The loaded image is never disposed, so the input file stays open until the
-                // process ends.
                 Image image = Image.FromFile(inputFile);
 
                 // With neither dimension given, a square of Size by Size is made and aspect ratio
-                // is ignored.
+                // is ignored. The sizes go to locals, so the properties keep what the caller set.
+                int width = Width, height = Height;
                 if (Width == -1 && Height == -1)
                 {
-                    Width = Size;
-                    Height = Size;
+                    width = Size;
+                    height = Size;
                 }
                 else if (Width != -1)
                 {
-                    Height = ((Width * image.Height) / image.Width);
+                    height = ((Width * image.Height) / image.Width);
                 }
                 else
                 {
                     // Reached only when Height was given alone.
-                    Width = ((Height * image.Width) / image.Height);
+                    width = ((Height * image.Width) / image.Height);
                 }
 
                 // The new Bitmap throws for a zero or negative dimension, which the catch below
-                // turns into a false result.
-                using (var output = new Bitmap(this.Width, this.Height))
+                // turns into a false result. The loaded image is disposed either way.
+                using (image)
+                using (var output = new Bitmap(width, height))
                 {
                     using(Graphics graphics = Graphics.FromImage(output))
                     {
@@ -109,10 +109,13 @@ namespace rszr
                         }
                     }
 
-                    EncoderParameters parameters = new EncoderParameters(1);
-                    parameters.Param[0] = qualityParam;                        
+                    // Disposing parameters also frees qualityParam, which it holds.
+                    using (EncoderParameters parameters = new EncoderParameters(1))
+                    {
+                        parameters.Param[0] = qualityParam;                        
 
-                    output.Save(targetFile, imageCodec, parameters);                        
+                        output.Save(targetFile, imageCodec, parameters);                        
+                    }
                 }
             }
             catch (Exception ex)

@@ -65,12 +65,13 @@ namespace ResizerLib
 
                 using (var inputImg = Image.FromFile(input_file))
                 {
-                    // Width and Height are overwritten here, so a second Make() on the same
-                    // instance keeps the first run's sizes and no longer takes the Size branch.
+                    // The sizes are worked out in locals, so Width and Height keep what the
+                    // caller set and a second Make() on the same instance starts from them again.
+                    int width = Width, height = Height;
                     if (Width == -1 && Height == -1)
                     {
-                        Width = Size;
-                        Height = Size;
+                        width = Size;
+                        height = Size;
                     }
                     else
                     {
@@ -78,12 +79,12 @@ namespace ResizerLib
                         // integer division, e.g. Width 200 on a 1600x1200 source gives
                         // 200*1200/1600 = 150.
                         if (Width != -1)
-                            Height = Width * inputImg.Height / inputImg.Width;
+                            height = Width * inputImg.Height / inputImg.Width;
                         else
-                            Width = Height * inputImg.Width / inputImg.Height;
+                            width = Height * inputImg.Width / inputImg.Height;
                     }
 
-                    using (var bitMap = new Bitmap(Width, Height))
+                    using (var bitMap = new Bitmap(width, height))
                     {
                         using (var graphic = Graphics.FromImage(bitMap))
                         {
@@ -102,10 +103,13 @@ namespace ResizerLib
 
                         var codecInfo = ImageCodecInfo.GetImageEncoders().Where(i => i.MimeType.Equals("image/jpeg")).FirstOrDefault();
 
-                        var ep2 = new EncoderParameters(1);
-                        ep2.Param[0] = ep;
+                        // Disposing ep2 also frees ep, which it holds.
+                        using (var ep2 = new EncoderParameters(1))
+                        {
+                            ep2.Param[0] = ep;
 
-                        bitMap.Save(output_file, codecInfo, ep2);
+                            bitMap.Save(output_file, codecInfo, ep2);
+                        }
                     }
                 }
             }
