@@ -99,16 +99,16 @@ namespace ResizerLib
                         if (Quality < 0 || Quality > 100)
                             Quality = CONST_IMG_QUALITY;
 
-                        var ep = new EncoderParameter(Encoder.Quality, (long)Quality);
+                        var qualityParam = new EncoderParameter(Encoder.Quality, (long)Quality);
 
                         var codecInfo = ImageCodecInfo.GetImageEncoders().Where(i => i.MimeType.Equals("image/jpeg")).FirstOrDefault();
 
-                        // Disposing ep2 also frees ep, which it holds.
-                        using (var ep2 = new EncoderParameters(1))
+                        // Disposing parameters also frees qualityParam, which it holds.
+                        using (var parameters = new EncoderParameters(1))
                         {
-                            ep2.Param[0] = ep;
+                            parameters.Param[0] = qualityParam;
 
-                            bitMap.Save(output_file, codecInfo, ep2);
+                            bitMap.Save(output_file, codecInfo, parameters);
                         }
                     }
                 }
