@@ -123,7 +123,7 @@ namespace ResizerLib
 
         #endregion
 
-        #region Constatns
+        #region Constants
 
         private const int CONST_IMG_QUALITY = 80;
 
