@@ -95,7 +95,7 @@ namespace rszr
                         this.Quality = CONST_IMG_QUALITY;
                     }
 
-                    var qualityParam = new EncoderParameter(Encoder.Quality, (long)Quality);
+                    var qualityParam = new EncoderParameter(Encoder.Quality, Quality);
                     ImageCodecInfo imageCodec = null;
 
                     // The JPEG encoder is picked by MIME type; if none is found, imageCodec stays

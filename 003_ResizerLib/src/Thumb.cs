@@ -99,7 +99,7 @@ namespace ResizerLib
                         if (Quality < 0 || Quality > 100)
                             Quality = CONST_IMG_QUALITY;
 
-                        var qualityParam = new EncoderParameter(Encoder.Quality, (long)Quality);
+                        var qualityParam = new EncoderParameter(Encoder.Quality, Quality);
 
                         var codecInfo = ImageCodecInfo.GetImageEncoders().Where(i => i.MimeType.Equals("image/jpeg")).FirstOrDefault();
 
