@@ -88,10 +88,10 @@ namespace Tests
             {
                 Run(exe, "-width=80", "-input=pic.png", "-quality=" + quality, "-output=q" + quality + ".jpg");
             }
-            byte[] default_quality = File.ReadAllBytes(Path.Combine(dir, "q80.jpg"));
-            Assert.Equal(default_quality, File.ReadAllBytes(Path.Combine(dir, "q101.jpg")));
-            Assert.Equal(default_quality, File.ReadAllBytes(Path.Combine(dir, "q-1.jpg")));
-            Assert.NotEqual(default_quality, File.ReadAllBytes(Path.Combine(dir, "q10.jpg")));
+            byte[] defaultQuality = File.ReadAllBytes(Path.Combine(dir, "q80.jpg"));
+            Assert.Equal(defaultQuality, File.ReadAllBytes(Path.Combine(dir, "q101.jpg")));
+            Assert.Equal(defaultQuality, File.ReadAllBytes(Path.Combine(dir, "q-1.jpg")));
+            Assert.NotEqual(defaultQuality, File.ReadAllBytes(Path.Combine(dir, "q10.jpg")));
 
             Assert.Contains("Usage:", Run(exe, "-width=abc", "-input=pic.png", "-output=bad.jpg"));
             Assert.False(File.Exists(Path.Combine(dir, "bad.jpg")));
